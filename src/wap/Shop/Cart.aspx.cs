@@ -14,7 +14,7 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
     protected B_User buser = new B_User();
     protected B_CartPros Cll = new B_CartPros();
     protected B_Cart ACl = new B_Cart();
-    protected B_Product bpro = new B_Product();
+    protected B_Products bpro = new B_Products();
     protected void Page_Load(object sender, EventArgs e)
     {
         Response.Write("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
@@ -63,6 +63,7 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
                                 string t4 = StringHelper.MD5A(strusername[0], 5, 10);
                                 string t5 = t1 + "-" + t3 + "-" + t4;
                                 HttpContext.Current.Response.Cookies["Shopby"]["OrderNo"] = t5;
+                                HttpContext.Current.Request.Cookies.Add(HttpContext.Current.Response.Cookies["Shopby"]);
                             }
                             #endregion
 

@@ -1,0 +1,29 @@
+using System.Data;
+using EvreTix.Common;
+using EvreTix.Model;
+
+namespace EvreTix.BLL
+{
+    public class B_Cart
+    {
+        /// <summary>
+        /// The cart whose cart number is cartid.
+        /// </summary>
+        public DataTable FondCartno(string cartid)
+        {
+            return SqlHelper.ExecuteTable("SELECT * FROM Cart WHERE Cartid=@p0", cartid);
+        }
+
+        public void Add(M_Cart info)
+        {
+            SqlHelper.ExecuteNonQuery("INSERT INTO Cart (Username, Cartid, Userid, Addtime, AllMoney, Pronum) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
+                info.Username, info.Cartid, info.Userid, info.Addtime, info.AllMoney, info.Pronum);
+        }
+
+        public void Update(M_Cart info)
+        {
+            SqlHelper.ExecuteNonQuery("UPDATE Cart SET Username=@p0, Cartid=@p1, Userid=@p2, Addtime=@p3, AllMoney=@p4, Pronum=@p5 WHERE id=@p6",
+                info.Username, info.Cartid, info.Userid, info.Addtime, info.AllMoney, info.Pronum, info.id);
+        }
+    }
+}
