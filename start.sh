@@ -16,9 +16,9 @@ su postgres -c "psql -tAc \"SELECT 1 FROM pg_database WHERE datname='evretix'\""
 cd "$ROOT"
 PGPASSWORD=evretix psql -h 127.0.0.1 -U evretix -d evretix -q -f db/schema.sql
 dotnet build src
-if ! pgrep -f "mod-mono-server4.*--port 9000" >/dev/null; then
-    nohup mod-mono-server4 --port 9000 --address 127.0.0.1 --applications "/:$ROOT/src" --nonstop >/tmp/shop-mono.log 2>&1 &
-fi
+# mod-mono-server4 stops when src/bin changes: start it anew after each build
+pkill -f "mod-mono-server4.*--port 9000" && sleep 2
+nohup mod-mono-server4 --port 9000 --address 127.0.0.1 --applications "/:$ROOT/src" --nonstop >/tmp/shop-mono.log 2>&1 &
 if ! [ -f /tmp/shop-httpd.pid ] || ! kill -0 "$(cat /tmp/shop-httpd.pid)" 2>/dev/null; then
     apache2 -f "$ROOT/conf/httpd.conf" -k start
 fi
