@@ -60,6 +60,15 @@ public class ShopTests
         return (double)Sql("SELECT UserPoint FROM Users WHERE UserName=@p0", log.Split('_')[0]);
     }
 
+    // Adds a Tea at 12.5 and a Pen at 30, and puts one of each into the user's cart.
+    private void AddTeaAndPenToCart(string log, out string tea, out string pen)
+    {
+        tea = AddProduct("Tea", 12.5);
+        pen = AddProduct("Pen", 30);
+        Post("Cart.aspx", "log", log, "pid", tea);
+        Post("Cart.aspx", "log", log, "pid", pen);
+    }
+
     [Fact]
     public void ProductListShowsAddedProduct()
     {
@@ -85,9 +94,8 @@ public class ShopTests
     public void AddToCartKeepsBothProductsAndTheirTotal()
     {
         string log = AddUser(100);
-        string tea = AddProduct("Tea", 12.5), pen = AddProduct("Pen", 30);
-        Post("Cart.aspx", "log", log, "pid", tea);
-        Post("Cart.aspx", "log", log, "pid", pen);
+        string tea, pen;
+        AddTeaAndPenToCart(log, out tea, out pen);
         string cart = Post("Cart.aspx", "log", log);
         Assert.Contains("<td>" + Name(tea) + "</td><td>1</td><td>12.5</td>", cart);
         Assert.Contains("<td>" + Name(pen) + "</td><td>1</td><td>30</td>", cart);
@@ -127,9 +135,8 @@ public class ShopTests
     public void DeleteCartRemovesTheItemOnce()
     {
         string log = AddUser(100);
-        string tea = AddProduct("Tea", 12.5), pen = AddProduct("Pen", 30);
-        Post("Cart.aspx", "log", log, "pid", tea);
-        Post("Cart.aspx", "log", log, "pid", pen);
+        string tea, pen;
+        AddTeaAndPenToCart(log, out tea, out pen);
         string id = Sql("SELECT ID FROM CartPros WHERE ProID=@p0", int.Parse(tea)).ToString();
         Assert.Contains("删除成功", Post("DeleteCart.aspx", "log", log, "id", id));
         string cart = Post("Cart.aspx", "log", log);
