@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Xml;
+using System.Xml.Linq;
 using Npgsql;
 using Xunit;
 
@@ -19,7 +22,10 @@ public class ShopTests
         {
             form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
         }
-        return browser.PostAsync(Shop + page, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+        string card = browser.PostAsync(Shop + page, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+        // Every page must be well-formed WML, whatever the log holds.
+        XDocument.Load(XmlReader.Create(new StringReader(card), new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore }));
+        return card;
     }
 
     private static object Sql(string sql, params object[] values)
@@ -36,10 +42,10 @@ public class ShopTests
         }
     }
 
-    // Adds a user with those points and returns its log field.
+    // Adds a user with those points and returns its log field; the name holds a quote and an ampersand.
     private static string AddUser(double points)
     {
-        string name = "u" + Guid.NewGuid().ToString("N");
+        string name = "u\"&" + Guid.NewGuid().ToString("N");
         Sql("INSERT INTO Users (UserName, UserPoint) VALUES (@p0, @p1)", name, points);
         return name + "_1";
     }
@@ -83,7 +89,7 @@ public class ShopTests
     public void ProductDetailShowsProductByPidAndNothingForUnknownPid()
     {
         string pid = AddProduct("Pen", 30);
-        string page = Post("ProductDetail.aspx", "log", "-1", "pid", pid);
+        string page = Post("ProductDetail.aspx", "log", AddUser(0), "pid", pid);
         Assert.Contains(Name(pid), page);
         Assert.Contains("零售价:30", page);
         Assert.Contains("商品简介:intro of Pen", page);
@@ -122,13 +128,21 @@ public class ShopTests
     }
 
     [Fact]
-    public void PayTakesMoneyOffThePointsUnlessTheyAreShort()
+    public void PayTakesTheCartTotalOffThePointsAndEmptiesTheCartUnlessTheyAreShort()
     {
         string log = AddUser(100);
+        string tea, pen;
+        AddTeaAndPenToCart(log, out tea, out pen);
+        Post("Cart.aspx", "log", log, "pid", tea);
+        // Submitted from the card shown before the second Tea, which still posts 42.5.
         Post("Cart.aspx", "log", log, "menu", "buy", "money", "42.5");
-        Assert.Equal(57.5, Points(log));
-        Assert.Contains("金币不足", Post("Cart.aspx", "log", log, "menu", "buy", "money", "60"));
-        Assert.Equal(57.5, Points(log));
+        Assert.Equal(45, Points(log));
+        Assert.DoesNotContain("总价", Post("Cart.aspx", "log", log));
+
+        Post("Cart.aspx", "log", log, "pid", pen);
+        Post("Cart.aspx", "log", log, "pid", pen);
+        Assert.Contains("金币不足", Post("Cart.aspx", "log", log, "menu", "buy", "money", "30"));
+        Assert.Equal(45, Points(log));
     }
 
     [Fact]
@@ -138,6 +152,7 @@ public class ShopTests
         string tea, pen;
         AddTeaAndPenToCart(log, out tea, out pen);
         string id = Sql("SELECT ID FROM CartPros WHERE ProID=@p0", int.Parse(tea)).ToString();
+        Assert.Contains("删除失败", Post("DeleteCart.aspx", "log", AddUser(0), "id", id));
         Assert.Contains("删除成功", Post("DeleteCart.aspx", "log", log, "id", id));
         string cart = Post("Cart.aspx", "log", log);
         Assert.DoesNotContain(Name(tea), cart);

@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using EvreTix.Common;
 using EvreTix.Model;
@@ -12,6 +13,15 @@ namespace EvreTix.BLL
         public DataTable FondCartno(string cartid)
         {
             return SqlHelper.ExecuteTable("SELECT * FROM Cart WHERE Cartid=@p0", cartid);
+        }
+
+        /// <summary>
+        /// The total of the items of the cart whose cart number is cartid, rounded to cents as the cart shows it.
+        /// </summary>
+        public double GetAllMoney(string cartid)
+        {
+            DataTable dt = SqlHelper.ExecuteTable("SELECT COALESCE(SUM(p.AllMoney), 0) FROM CartPros p JOIN Cart c ON c.id=p.CartID WHERE c.Cartid=@p0", cartid);
+            return Math.Round(DataConverter.CDouble(dt.Rows[0][0]), 2);
         }
 
         public void Add(M_Cart info)

@@ -20,9 +20,12 @@ namespace EvreTix.BLL
             return SqlHelper.ExecuteTable("SELECT * FROM CartPros WHERE CartID=@p0 ORDER BY ID", cartID);
         }
 
-        public bool DeleteByID(int id)
+        /// <summary>
+        /// Deletes the item with that ID when it is the user's; true when it was deleted.
+        /// </summary>
+        public bool DeleteByID(int id, string username)
         {
-            return SqlHelper.ExecuteNonQuery("DELETE FROM CartPros WHERE ID=@p0", id) > 0;
+            return SqlHelper.ExecuteNonQuery("DELETE FROM CartPros WHERE ID=@p0 AND Username=@p1", id, username) > 0;
         }
     }
 }

@@ -24,6 +24,7 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
         Response.Write("<p align=\"left\">");
         string log = string.IsNullOrEmpty(Request.Form["log"]) ? "-1" : Request.Form["log"].ToString().Trim();
         string[] strusername = log.ToString().Split('_');
+        log = HttpUtility.HtmlEncode(log);
         if (strusername.Length == 2)
         {
             Response.Write("<anchor>" + SiteConfig.SiteInfo.SiteName + "<go href=\"/Wap/WapDefault.aspx\" method=\"post\">");
@@ -190,6 +191,7 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
                             }
                             else
                             {
+                                Response.Write("</table>");
                                 Response.Write("<br/>对不起,您的金币只剩" + musers.UserPoint + " 无法购买,请充值!<anchor>返回列表<go href='Default.aspx'>");
                                 Response.Write("<postfield name=\"log\" value=\"" + log + "\"/>");
                                 Response.Write("</go></anchor>");
@@ -200,7 +202,7 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
             }
             else
             {
-                double money = DataConverter.CDouble(Request.Form["money"]);
+                double money = ACl.GetAllMoney(HttpContext.Current.Request.Cookies["Shopby"] == null ? "" : HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"] + "");
                 if (musers.UserPoint < money)
                 {
                     Response.Write("<br/>对不起,您的金币不足,请充值!<anchor>返回列表<go href='Default.aspx'>");
@@ -211,6 +213,7 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
                 {
                     musers.UserPoint = musers.UserPoint - money;
                     buser.UpdateUserPoint(musers.UserPoint, musers.UserID);
+                    HttpContext.Current.Response.Cookies["Shopby"].Expires = DateTime.Now.AddDays(-1);
                 }
             }
         }

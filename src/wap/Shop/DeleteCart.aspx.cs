@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using EvreTix.Components;
 using EvreTix.Common;
 using EvreTix.Model;
+using System.Web;
 using System.Web.SessionState;
 
 public partial class Wap_Shop_DeleteCart : System.Web.UI.Page, IRequiresSessionState
@@ -19,11 +20,12 @@ public partial class Wap_Shop_DeleteCart : System.Web.UI.Page, IRequiresSessionS
         Response.Write("<p align=\"left\">");
         string log = string.IsNullOrEmpty(Request.Form["log"]) ? "-1" : Request.Form["log"].ToString().Trim();
         string[] strusername = log.ToString().Split('_');
+        log = HttpUtility.HtmlEncode(log);
 
         if (strusername.Length == 2)
         {
             int id = DataConverter.CLng(Request.Form["id"]);
-            bool a = bcartpros.DeleteByID(id);
+            bool a = bcartpros.DeleteByID(id, strusername[0]);
             if (a)
             {
                 Response.Write("删除成功! ");

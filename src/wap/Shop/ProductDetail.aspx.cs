@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using EvreTix.Common;
 using EvreTix.Model;
 using EvreTix.Components;
+using System.Web;
 using System.Web.SessionState;
 
 public partial class Wap_Shop_ProductDetail : System.Web.UI.Page, IRequiresSessionState
@@ -18,6 +19,7 @@ public partial class Wap_Shop_ProductDetail : System.Web.UI.Page, IRequiresSessi
         Response.Write("<card id=\"main\" title=\"网上商城\">");
         Response.Write("<p align=\"left\">");
         string log = string.IsNullOrEmpty(Request.Form["log"]) ? "-1" : Request.Form["log"].ToString().Trim();
+        log = HttpUtility.HtmlEncode(log);
         Response.Write("<anchor>" + SiteConfig.SiteInfo.SiteName + "<go href=\"/Wap/WapDefault.aspx\" method=\"post\">");
         Response.Write("<postfield name=\"log\" value=\"" + log + "\"/>");
         Response.Write("</go></anchor> | ");
