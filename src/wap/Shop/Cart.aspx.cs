@@ -10,10 +10,9 @@ using System.Web.SessionState;
 
 public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
 {
-    protected B_Products bll = new B_Products();
     protected B_User buser = new B_User();
-    protected B_CartPros Cll = new B_CartPros();
-    protected B_Cart ACl = new B_Cart();
+    protected B_CartPros bcartpros = new B_CartPros();
+    protected B_Cart bcart = new B_Cart();
     protected B_Products bpro = new B_Products();
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -46,7 +45,7 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
                 if (!string.IsNullOrEmpty(Request.Form["pid"]))
                 {
                     int pid = DataConverter.CLng(Request.Form["pid"]);
-                    M_Products mpro = bll.GetproductByid(pid);
+                    M_Products mpro = bpro.GetproductByid(pid);
                     if (mpro != null && mpro.ID > 0)
                     {
                         if (musers.UserPoint > mpro.LinPrice)
@@ -79,7 +78,7 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
                             string Getip;
                             double AllMoney;   //购物车的总价
                             int Pronum;   //购物车总数
-                            DataTable DT = ACl.FondCartno(ShopOrderNo);
+                            DataTable DT = bcart.FondCartno(ShopOrderNo);
                             if (DT.Rows.Count < 1)
                             {
                                 Car.id = 0;
@@ -89,8 +88,8 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
                                 Car.Addtime = DateTime.Now;
                                 Car.AllMoney = 0;
                                 Car.Pronum = 0;
-                                ACl.Add(Car);
-                                DataTable DT1 = ACl.FondCartno(ShopOrderNo);
+                                bcart.Add(Car);
+                                DataTable DT1 = bcart.FondCartno(ShopOrderNo);
                                 id = DataConverter.CLng(DT1.Rows[0]["id"].ToString());             //购物车ID 
                                 Username = DT1.Rows[0]["Username"].ToString();
                                 Cartid = DT1.Rows[0]["Cartid"].ToString();    //购物车号
@@ -124,8 +123,8 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
                             mcart.Bindpro = "";
                             mcart.ProSeller = mpro.ProSeller;
                             int a = mpro.Stock;
-                            Cll.Add(mcart);
-                            bll.ProUpStock(mpro.ID, a);
+                            bcartpros.Add(mcart);
+                            bpro.ProUpStock(mpro.ID, a);
                             Car.id = id;
                             Car.Username = Username.ToString();
                             Car.Cartid = Cartid.ToString();
@@ -133,7 +132,7 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
                             Car.Addtime = Addtime;
                             Car.AllMoney = AllMoney + mcart.AllMoney; ;
                             Car.Pronum = Pronum + mcart.Pronum; ;
-                            ACl.Update(Car);
+                            bcart.Update(Car);
                         }
                         else
                         {
@@ -146,11 +145,11 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
                 if (HttpContext.Current.Request.Cookies["Shopby"] != null && HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"] != null && !string.IsNullOrEmpty(HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"].ToString()))
                 {
                     string ShopOrderNo = HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"].ToString();
-                    DataTable dt = ACl.FondCartno(ShopOrderNo);
+                    DataTable dt = bcart.FondCartno(ShopOrderNo);
                     if (dt.Rows.Count > 0)
                     {
                         int cartID = DataConverter.CLng(dt.Rows[0]["id"]);
-                        DataTable ct = Cll.GetShopCarID(cartID);
+                        DataTable ct = bcartpros.GetShopCarID(cartID);
                         if (ct != null && ct.Rows.Count > 0)
                         {
                             Response.Write("<table columns='4'>");
@@ -202,7 +201,7 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
             }
             else
             {
-                double money = ACl.GetAllMoney(HttpContext.Current.Request.Cookies["Shopby"] == null ? "" : HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"] + "");
+                double money = bcart.GetAllMoney(HttpContext.Current.Request.Cookies["Shopby"] == null ? "" : HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"] + "");
                 if (musers.UserPoint < money)
                 {
                     Response.Write("<br/>对不起,您的金币不足,请充值!<anchor>返回列表<go href='Default.aspx'>");
