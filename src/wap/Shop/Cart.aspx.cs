@@ -53,16 +53,11 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
                             #region 生成购物车号
                             if (HttpContext.Current.Request.Cookies["Shopby"] == null || HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"] == null || HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"] == "")
                             {
-                                string NumberNo = "";
                                 string DateStr = "CT" + Convert.ToString(DateTime.Now.Year) + Convert.ToString(DateTime.Now.Month) + Convert.ToString(DateTime.Now.Day) + Convert.ToString(DateTime.Now.Hour) + Convert.ToString(DateTime.Now.Minute) + Convert.ToString(DateTime.Now.Second) + DateTime.Now.Millisecond.ToString();
-                                NumberNo = DateStr;
-                                string p1 = NumberNo.ToString();
-                                string t1 = StringHelper.MD5A(p1, 10, 6);
-                                String t2 = DateTime.Now.ToString();
-                                string t3 = StringHelper.MD5A(t2, 5, 10);
-                                string t4 = StringHelper.MD5A(strusername[0], 5, 10);
-                                string t5 = t1 + "-" + t3 + "-" + t4;
-                                HttpContext.Current.Response.Cookies["Shopby"]["OrderNo"] = t5;
+                                string datePart = StringHelper.MD5A(DateStr, 10, 6);
+                                string timePart = StringHelper.MD5A(DateTime.Now.ToString(), 5, 10);
+                                string userPart = StringHelper.MD5A(strusername[0], 5, 10);
+                                HttpContext.Current.Response.Cookies["Shopby"]["OrderNo"] = datePart + "-" + timePart + "-" + userPart;
                                 HttpContext.Current.Request.Cookies.Add(HttpContext.Current.Response.Cookies["Shopby"]);
                             }
                             #endregion
@@ -83,7 +78,7 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
                             {
                                 Car.id = 0;
                                 Car.Username = strusername[0];
-                                Car.Cartid = ShopOrderNo.ToString();
+                                Car.Cartid = ShopOrderNo;
                                 Car.Userid = id1;
                                 Car.Addtime = DateTime.Now;
                                 Car.AllMoney = 0;
@@ -122,16 +117,15 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
                             mcart.Username = strusername[0];
                             mcart.Bindpro = "";
                             mcart.ProSeller = mpro.ProSeller;
-                            int a = mpro.Stock;
                             bcartpros.Add(mcart);
-                            bpro.ProUpStock(mpro.ID, a);
+                            bpro.ProUpStock(mpro.ID, mpro.Stock);
                             Car.id = id;
-                            Car.Username = Username.ToString();
-                            Car.Cartid = Cartid.ToString();
-                            Car.Userid = DataConverter.CLng(Userid);
+                            Car.Username = Username;
+                            Car.Cartid = Cartid;
+                            Car.Userid = Userid;
                             Car.Addtime = Addtime;
-                            Car.AllMoney = AllMoney + mcart.AllMoney; ;
-                            Car.Pronum = Pronum + mcart.Pronum; ;
+                            Car.AllMoney = AllMoney + mcart.AllMoney;
+                            Car.Pronum = Pronum + mcart.Pronum;
                             bcart.Update(Car);
                         }
                         else
@@ -142,9 +136,9 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
                         }
                     }
                 }
-                if (HttpContext.Current.Request.Cookies["Shopby"] != null && HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"] != null && !string.IsNullOrEmpty(HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"].ToString()))
+                if (HttpContext.Current.Request.Cookies["Shopby"] != null && HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"] != null && !string.IsNullOrEmpty(HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"]))
                 {
-                    string ShopOrderNo = HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"].ToString();
+                    string ShopOrderNo = HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"];
                     DataTable dt = bcart.FondCartno(ShopOrderNo);
                     if (dt.Rows.Count > 0)
                     {
@@ -162,12 +156,9 @@ public partial class Wap_Shop_Cart : System.Web.UI.Page, IRequiresSessionState
                                 Response.Write("<postfield name=\"id\" value=\"" + dr["ID"] + "\"/>");
                                 Response.Write("</go></anchor></td></tr>");
                             }
-                            int k12 = ct.Rows.Count;
                             double Allmoney = 0;
-                            for (int i = 0; i < k12; i++)
+                            for (int i = 0; i < ct.Rows.Count; i++)
                             {
-
-                                DataConverter.CLng(ct.Rows[i]["Pronum"].ToString());
                                 Allmoney = Allmoney + Convert.ToDouble(ct.Rows[i]["AllMoney"]);
                             }
                             Allmoney = Math.Round(Allmoney, 2);
